@@ -1,0 +1,24 @@
+// Stand-in for Revit's API (Autodesk.Revit.Attributes): Revit is the host this add-in runs in and
+// cannot be had here. Names and signatures follow the Revit API reference.
+using System;
+
+namespace Autodesk.Revit.Attributes
+{
+    public enum TransactionMode { Manual, ReadOnly }
+
+    public enum RegenerationOption { Manual }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class TransactionAttribute : Attribute
+    {
+        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
+        public TransactionMode Mode { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class RegenerationAttribute : Attribute
+    {
+        public RegenerationAttribute(RegenerationOption option) { Option = option; }
+        public RegenerationOption Option { get; }
+    }
+}
