@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Util;
+using static WelvaTra.Revit.FamilyManager.Util;
 
 /// <summary>
 /// Obfuscation required

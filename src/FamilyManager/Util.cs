@@ -8,11 +8,9 @@ using System.Runtime.InteropServices;
 using System.Xml;
 using System.Xml.Serialization;
 
-using FamilyManager.ExtensionMethods;
-
 using JetBrains.Annotations;
 
-namespace FamilyManager {
+namespace WelvaTra.Revit.FamilyManager {
 
     public static class Util {
 

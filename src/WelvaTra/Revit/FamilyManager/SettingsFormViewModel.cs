@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Autodesk.Windows;
 using WelvaTra.Revit.FamilyManager.Properties;
 using WelvaTra.Shared.Revit;
-using WelvaTra.Shared.Revit.UI;
 using MessageBox = System.Windows.MessageBox;
 #endregion USING
 

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Windows.Data;
 using System.Windows.Media.Imaging;
 
 namespace WelvaTra.Shared.Revit;
@@ -9,7 +10,7 @@ namespace WelvaTra.Shared.Revit;
 /// Converts a System.Drawing Image to a WPF BitmapImage; anything else, including null, yields
 /// null. ConvertBack always returns null.
 /// </summary>
-public class BitmapToImageSourceConverter
+public class BitmapToImageSourceConverter : IValueConverter
 {
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
