@@ -1,7 +1,6 @@
 // Stand-in for Revit's API (Autodesk.Revit.ApplicationServices): the session and its document
 // events. The host example raises the events that Revit would.
 using System;
-using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Events;
 
 namespace Autodesk.Revit.ApplicationServices
@@ -32,9 +31,9 @@ namespace Autodesk.Revit.ApplicationServices
         /// <summary>
         /// Not in Revit's API: the host example creates a document through this.
         /// </summary>
-        public void RaiseDocumentCreated(Document document)
+        public void RaiseDocumentCreated()
         {
-            DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs(document));
+            DocumentCreated?.Invoke(this, new DocumentCreatedEventArgs());
         }
     }
 }

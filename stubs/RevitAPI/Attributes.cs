@@ -4,21 +4,19 @@ using System;
 
 namespace Autodesk.Revit.Attributes
 {
-    public enum TransactionMode { Manual, ReadOnly }
+    public enum TransactionMode { Manual }
 
     public enum RegenerationOption { Manual }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute
     {
-        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
-        public TransactionMode Mode { get; }
+        public TransactionAttribute(TransactionMode mode) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class RegenerationAttribute : Attribute
     {
-        public RegenerationAttribute(RegenerationOption option) { Option = option; }
-        public RegenerationOption Option { get; }
+        public RegenerationAttribute(RegenerationOption option) { }
     }
 }

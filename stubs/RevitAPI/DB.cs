@@ -112,11 +112,7 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.DB.Events
 {
-    public class DocumentCreatedEventArgs : EventArgs
-    {
-        public DocumentCreatedEventArgs(Document document) { Document = document; }
-        public Document Document { get; }
-    }
+    public class DocumentCreatedEventArgs : EventArgs { }
 
     public class DocumentOpenedEventArgs : EventArgs { }
 

@@ -205,7 +205,7 @@ namespace Autodesk.Revit.UI
         }
 
         public string Name { get; }
-        public string Text { get; set; }
+        public string Text { get; }
     }
 
     public class PushButtonData : RibbonItemData
@@ -216,8 +216,8 @@ namespace Autodesk.Revit.UI
             ClassName = className;
         }
 
-        public string AssemblyName { get; set; }
-        public string ClassName { get; set; }
+        public string AssemblyName { get; }
+        public string ClassName { get; }
     }
 
     public abstract class RibbonItem
@@ -229,7 +229,7 @@ namespace Autodesk.Revit.UI
         }
 
         public string Name { get; }
-        public string ItemText { get; set; }
+        public string ItemText { get; }
     }
 
     public class PushButton : RibbonItem
@@ -271,9 +271,9 @@ namespace Autodesk.Revit.UI
 
         /// <summary>
         /// Not in Revit's API: Revit calls the handlers of raised events when it is idle; the host
-        /// example calls this instead. Returns how many ran.
+        /// example calls this instead.
         /// </summary>
-        public static int ExecuteRaised(UIApplication app)
+        public static void ExecuteRaised(UIApplication app)
         {
             var raised = Raised.ToList();
             Raised.Clear();
@@ -282,7 +282,6 @@ namespace Autodesk.Revit.UI
                 Console.WriteLine("Revit: external event " + externalEvent._handler.GetName());
                 externalEvent._handler.Execute(app);
             }
-            return raised.Count;
         }
     }
 

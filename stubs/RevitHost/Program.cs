@@ -53,7 +53,7 @@ internal static class Program
         var uiApp = new UIApplication(new Application());
         var document = new Document(uiApp.Application);
         uiApp.ActiveUIDocument = new UIDocument(document);
-        application.ControlledApplication.RaiseDocumentCreated(document);
+        application.ControlledApplication.RaiseDocumentCreated();
         application.RaiseViewActivated(uiApp, document);
 
         foreach (var buttonName in args.Skip(1))

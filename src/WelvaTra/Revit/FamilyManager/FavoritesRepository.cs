@@ -46,7 +46,6 @@ public class FavoritesRepository : BindableBase
     {
         if (item == null) return;
         Items.Remove(item);
-        if (ReferenceEquals(item, _selectedNode)) SelectedNode = null;
     }
 
     public void SaveToSettings()
@@ -64,10 +63,9 @@ public class FavoritesRepository : BindableBase
     public void LoadFromSettings(List<FamilyItem> families)
     {
         Items.Clear();
-        SelectedNode = null;
 
         var saved = Util.Deserialize<List<string[]>>(Settings.Default.Favorites) ?? new List<string[]>();
-        foreach (var entry in saved.Where(t => t?.Length == 2))
+        foreach (var entry in saved)
         {
             var typeItem = families
                 .Where(t => t.FilePath.EqualsIgnoreCase(entry[0]))
