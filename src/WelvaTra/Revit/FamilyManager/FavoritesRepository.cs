@@ -8,11 +8,13 @@ namespace WelvaTra.Revit.FamilyManager;
 
 /// <summary>
 /// The favourites tab's entries. The settings keep each favourite as its family file and type name,
-/// so it can be found again among the families of the next load.
+/// so it can be found again among the families of the next load. A saved favourite that the load
+/// lacks stays saved, hidden, until a load has its family again.
 /// </summary>
 public class FavoritesRepository : BindableBase
 {
     private FavoriteItemBase _selectedNode;
+    private readonly List<string[]> _notLoaded = new List<string[]>();
 
     public ObservableCollection<FavoriteItemBase> Items { get; } = new ObservableCollection<FavoriteItemBase>();
 
@@ -52,17 +54,19 @@ public class FavoritesRepository : BindableBase
     {
         Settings.Default.Favorites = Util.Serialize(Items.OfType<FavoriteTypeItem>()
             .Select(t => new[] { t.TypeItem.Parent?.FilePath, t.TypeItem.Name })
+            .Concat(_notLoaded)
             .ToList());
         Settings.Default.Save();
     }
 
     /// <summary>
     /// Rebuilds the favourites from the families just loaded; a saved favourite whose family file or
-    /// type is not among them is not shown.
+    /// type is not among them is not shown, and is kept as it was saved.
     /// </summary>
     public void LoadFromSettings(List<FamilyItem> families)
     {
         Items.Clear();
+        _notLoaded.Clear();
 
         var saved = Util.Deserialize<List<string[]>>(Settings.Default.Favorites) ?? new List<string[]>();
         foreach (var entry in saved)
@@ -72,6 +76,7 @@ public class FavoritesRepository : BindableBase
                 .SelectMany(t => t.Types)
                 .FirstOrDefault(t => t.Name.EqualsIgnoreCase(entry[1]));
             if (typeItem != null) AddItem(typeItem);
+            else _notLoaded.Add(entry);
         }
 
         FilterNodes();
