@@ -1,6 +1,6 @@
-// Stand-in for Revit's API (Autodesk.Revit.DB and .DB.Events): a document that keeps the family
-// types loaded into it and the types its elements take. Names and signatures follow the Revit API
-// reference; only what the add-in calls is here.
+// Stand-in for Revit's API (Autodesk.Revit.DB, .DB.Events and .Exceptions): a document that
+// keeps the family types loaded into it and the types its elements take. Names and signatures
+// follow the Revit API reference; only what the add-in calls is here.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -134,4 +134,12 @@ namespace Autodesk.Revit.DB.Events
     }
 
     public class FamilyLoadedIntoDocumentEventArgs : EventArgs { }
+}
+
+namespace Autodesk.Revit.Exceptions
+{
+    /// <summary>
+    /// Thrown by Revit when the user cancels an operation, such as a placement ended with Esc.
+    /// </summary>
+    public class OperationCanceledException : Exception { }
 }
