@@ -1,5 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
 using Autodesk.Revit.UI;
 
 namespace WelvaTra.Revit.FamilyManager;
@@ -27,6 +29,17 @@ public partial class FamilyBrowserPage : IDockablePaneProvider
     {
         _viewModel.SelectedNode = e.NewValue as ItemBase;
         _viewModel.PopulateParametersViewModelParameters(e.NewValue);
+    }
+
+    /// <summary>
+    /// A right-click selects the item under the pointer, so the context menu acts on that item.
+    /// </summary>
+    private void BrowserTree_OnPreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+    {
+        var source = e.OriginalSource as DependencyObject;
+        while (source != null && source is not TreeViewItem)
+            source = VisualTreeHelper.GetParent(source);
+        if (source is TreeViewItem item) item.IsSelected = true;
     }
 
     private void FavoritesList_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
