@@ -31,8 +31,6 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; } = new ElementId();
         public string Name { get; }
 
-        public ElementId GetTypeId() => _typeId;
-
         public static IDictionary<ElementId, ElementId> ChangeTypeId(Document document, ICollection<ElementId> elementIds, ElementId typeId)
         {
             foreach (var element in document.Elements.Where(t => elementIds.Contains(t.Id)))
