@@ -57,10 +57,10 @@ namespace WelvaTra.FamilyManager.Registers
                 // and those properties load as null.
                 try
                 {
-                    // The opened key is not disposed here.
-                    RegistryKey key = Registry.CurrentUser.OpenSubKey(AppSubKeyName);
-                    // ResetSettings re-enters LoadSettings; if the key still cannot be created the
-                    // two recurse without end.
+                    // The opened key is disposed when this block ends.
+                    using RegistryKey key = Registry.CurrentUser.OpenSubKey(AppSubKeyName);
+                    // ResetSettings re-enters LoadSettings only once the key exists, so a key that
+                    // cannot be created does not make the two recurse without end.
                     if (key == null) ResetSettings();
                 }
                 catch (Exception) { }
@@ -98,14 +98,15 @@ namespace WelvaTra.FamilyManager.Registers
                 try { Registry.SetValue(AppFullKeyName, ImagesFolderKeyName, Path.Combine(commonFolder, @"Images")); } catch (Exception) { }
                 try { Registry.SetValue(AppFullKeyName, FamiliesKeyName, Path.Combine(commonFolder, @"Families")); } catch (Exception) { }
 
-                // Reload after set values
-                LoadSettings();
+                // Reload after set values, if they could be written
+                using RegistryKey key = Registry.CurrentUser.OpenSubKey(AppSubKeyName);
+                if (key != null) LoadSettings();
             }
 
             /// <summary>
             /// Returns true if the database folder is present in the file system.
             /// </summary>
-            public static bool ExistsDatabaseFolder() { return Directory.Exists(Directory.GetParent(DatabaseFilePath).FullName); }
+            public static bool ExistsDatabaseFolder() { return !string.IsNullOrEmpty(DatabaseFilePath) && Directory.Exists(Directory.GetParent(DatabaseFilePath).FullName); }
 
             /// <summary>
             /// Returns true if the images folder is present in the file system.
@@ -131,7 +132,7 @@ namespace WelvaTra.FamilyManager.Registers
             /// <summary>
             /// Creates the database folder if it doesn't exist in the file system.
             /// </summary>
-            public static bool CreateDatabaseFolder() { return CreateFolder(Directory.GetParent(DatabaseFilePath).FullName); }
+            public static bool CreateDatabaseFolder() { return !string.IsNullOrEmpty(DatabaseFilePath) && CreateFolder(Directory.GetParent(DatabaseFilePath).FullName); }
 
             /// <summary>
             /// Creates the images folder if it doesn't exist in the file system.

@@ -43,9 +43,10 @@ namespace WelvaTra.FamilyManager.Registers
                 try
                 {
                     // Defaults are written only when the key is missing entirely; the key handle
-                    // is not disposed.
-                    RegistryKey key = Registry.CurrentUser.OpenSubKey(AppSubKeyName);
-                    // Recursion with ResetSettings has no limit if the key can never be created.
+                    // is disposed when this block ends.
+                    using RegistryKey key = Registry.CurrentUser.OpenSubKey(AppSubKeyName);
+                    // ResetSettings reloads only once the key exists, so a key that can never be
+                    // created does not make the two recurse without end.
                     if (key == null) ResetSettings();
                 }
                 catch (Exception) { }
@@ -73,8 +74,9 @@ namespace WelvaTra.FamilyManager.Registers
                 // is created here.
                 try { Registry.SetValue(AppFullKeyName, DatabaseKeyName, Path.Combine(commonFolder, @"Database\" + AppName + ".db")); } catch (Exception) { }
 
-                // Reload after set values
-                LoadSettings();
+                // Reload after set values, if they could be written
+                using RegistryKey key = Registry.CurrentUser.OpenSubKey(AppSubKeyName);
+                if (key != null) LoadSettings();
             }
 
             #endregion

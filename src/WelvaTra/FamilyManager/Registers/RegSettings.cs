@@ -74,10 +74,10 @@ namespace WelvaTra.FamilyManager.Registers
                 // lacks some values keeps them missing, and those properties load as null.
                 try
                 {
-                    // The opened key is not disposed, so its handle stays open until finalization.
-                    RegistryKey key = Registry.CurrentUser.OpenSubKey(AppSubKeyName);
-                    // ResetSettings calls LoadSettings again; if writing fails and the key is
-                    // still absent, the two keep calling each other until the stack overflows.
+                    // The opened key is disposed when this block ends.
+                    using RegistryKey key = Registry.CurrentUser.OpenSubKey(AppSubKeyName);
+                    // ResetSettings calls LoadSettings again only once the key exists, so a failed
+                    // write does not make the two call each other without end.
                     if (key == null) ResetSettings();
                 }
                 catch (Exception) { }
@@ -123,14 +123,15 @@ namespace WelvaTra.FamilyManager.Registers
                 // path itself.
                 try { Registry.SetValue(AppFullKeyName, RangeFilterKeyName, Path.Combine(commonFolder, @"RangeFilter\FamilyManagerIdFilter.idtfilt")); } catch (Exception) { }
 
-                // Reload after set values
-                LoadSettings();
+                // Reload after set values, if they could be written
+                using RegistryKey key = Registry.CurrentUser.OpenSubKey(AppSubKeyName);
+                if (key != null) LoadSettings();
             }
 
             /// <summary>
             /// Returns true if the database folder is present in the file system.
             /// </summary>
-            public static bool ExistsDatabaseFolder() { return Directory.Exists(Directory.GetParent(DatabaseFilePath).FullName); }
+            public static bool ExistsDatabaseFolder() { return !string.IsNullOrEmpty(DatabaseFilePath) && Directory.Exists(Directory.GetParent(DatabaseFilePath).FullName); }
 
             /// <summary>
             /// Returns true if the images folder is present in the file system.
@@ -145,7 +146,7 @@ namespace WelvaTra.FamilyManager.Registers
             /// <summary>
             /// Returns true if the range filter folder is present in the file system.
             /// </summary>
-            public static bool ExistsRangeFilterFolder() { return Directory.Exists(Directory.GetParent(RangeFilterFilePath).FullName); }
+            public static bool ExistsRangeFilterFolder() { return !string.IsNullOrEmpty(RangeFilterFilePath) && Directory.Exists(Directory.GetParent(RangeFilterFilePath).FullName); }
 
             /// <summary>
             /// Creates all the folders if they do not exist in the file system.
@@ -163,7 +164,7 @@ namespace WelvaTra.FamilyManager.Registers
             /// <summary>
             /// Creates the database folder if it doesn't exist in the file system.
             /// </summary>
-            public static bool CreateDatabaseFolder() { return CreateFolder(Directory.GetParent(DatabaseFilePath).FullName); }
+            public static bool CreateDatabaseFolder() { return !string.IsNullOrEmpty(DatabaseFilePath) && CreateFolder(Directory.GetParent(DatabaseFilePath).FullName); }
 
             /// <summary>
             /// Creates the images folder if it doesn't exist in the file system.
@@ -178,7 +179,7 @@ namespace WelvaTra.FamilyManager.Registers
             /// <summary>
             /// Creates the range filter folder if it doesn't exist in the file system.
             /// </summary>
-            public static bool CreateRangeFilterFolder() { return CreateFolder(Directory.GetParent(RangeFilterFilePath).FullName); }
+            public static bool CreateRangeFilterFolder() { return !string.IsNullOrEmpty(RangeFilterFilePath) && CreateFolder(Directory.GetParent(RangeFilterFilePath).FullName); }
 
             /// <summary>
             /// Creates a folder in the file system.
@@ -187,8 +188,8 @@ namespace WelvaTra.FamilyManager.Registers
             /// <returns>Returns true if the folder exists or has been created.</returns>
             private static bool CreateFolder(string path)
             {
-                // GetParent throws on a null or empty path, and returns null at a root, which
-                // makes .FullName throw; this method itself takes no file path.
+                // The callers pass no null or empty file path to GetParent, which would throw; at a
+                // root it returns null, which makes .FullName throw; this method takes no file path.
                 if (Directory.Exists(path)) return true;
 
                 try
