@@ -146,7 +146,7 @@ internal static class AssemblyUtils
 #if DEBUG
                 GetAssemblyAttribute<AssemblyCopyrightAttribute>();
 #else
-                GetAssemblyAttribute<AssemblyCopyrightAttribute>(null);
+                GetAssemblyAttribute<AssemblyCopyrightAttribute>((Assembly)null);
 #endif
 
             string copyright = copyrightAttribute != null ? copyrightAttribute.Copyright : null;
