@@ -129,8 +129,8 @@ internal class DataUtils
                     // 如果是形如： 某R2100剪力墙.0012
                     var match = Regex.Match(filenameWithoutExt, @"(.+)(\.)(\d{4}$)");
                     // The prefix test alone would admit "WallBig.0001" for "Wall"; this check also
-                    // needs "WallBig" to exist.
-                    if (match.Success && 1 < match.Groups.Count && filenamesWithoutExt.Contains(match.Groups[1].Value))
+                    // needs the name before the suffix to be the current name, and to exist.
+                    if (match.Success && 1 < match.Groups.Count && match.Groups[1].Value.EqualsIgnoreCase(currentName) && filenamesWithoutExt.Contains(match.Groups[1].Value))
                     {
                         retFamilies.Add(item);
                     }

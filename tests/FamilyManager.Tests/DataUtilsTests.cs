@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -36,5 +37,16 @@ public class DataUtilsTests : IDisposable
         Assert.Equal(new[] { chair, desk }.OrderBy(t => t), all.OrderBy(t => t));
         Assert.Equal(new[] { desk }, top);
         Assert.Empty(DataUtils.GetFamilyFilesList(Path.Combine(_folder, "missing")));
+    }
+
+    [Fact]
+    public void BackupsOfCurrentNamesLeaveOutThoseOfLongerNames()
+    {
+        Touch("Wall.rfa");
+        var wallBackup = Touch("Wall.0001.rfa");
+        Touch("WallBig.rfa");
+        Touch("WallBig.0001.rfa");
+
+        Assert.Equal(new[] { wallBackup }, DataUtils.GetFamilyBackupFilesList(_folder, new HashSet<string> { "Wall" }));
     }
 }
