@@ -633,9 +633,10 @@ namespace WelvaTra.Revit.FamilyManager {
                 }
                 for (var i = 1; i < lines.Length; i++) {
                     // Cell 0 is the type name. A row "Type A,600" with the header above gives key
-                    // "Type A" and Width = 600.
-                    var splitLines = lines[i].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (splitLines.Length == 0) continue;
+                    // "Type A" and Width = 600. Empty cells are kept, so each value stays under its
+                    // own header entry; a row of only empty cells is skipped.
+                    var splitLines = lines[i].Split(new[] { ',' }, StringSplitOptions.None);
+                    if (splitLines.All(string.IsNullOrEmpty)) continue;
                     var revitOleParamValue = new List<RevitOleParam>();
                     for (var j = 1; j < splitLines.Length; j++) {
                         // Cells beyond the header's field count are skipped.

@@ -37,6 +37,16 @@ public class TypeCatalogTests : IDisposable
     }
 
     [Fact]
+    public void EmptyCellKeepsLaterValuesUnderTheirParameters()
+    {
+        File.WriteAllLines(_path, new[] { ",Width##LENGTH##MILLIMETERS,Material##OTHER##,Note", "Small,,Oak,plain" });
+
+        var types = Util.GetParametersAndValuesFromTypeCatalogFile(_path, out _);
+
+        Assert.Equal(new[] { ("Width", ""), ("Material", "Oak"), ("Note", "plain") }, types["Small"].Select(t => (t.DisplayName, t.ParamValue)));
+    }
+
+    [Fact]
     public void RepeatedTypeNameIsAnError()
     {
         File.WriteAllLines(_path, new[] { ",Width##LENGTH##MILLIMETERS", "Small,600", "SMALL,700", "Large,1200" });
