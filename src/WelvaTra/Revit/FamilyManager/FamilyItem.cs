@@ -36,7 +36,7 @@ public class FamilyItem : ItemBase
 
     /// <summary>
     /// Lazily loaded and cached. Keys are type names, read from the family file and replaced by the
-    /// type catalog when a catalog path is set and the family has types.
+    /// type catalog when a catalog path is set, the family has types and the catalog gives some.
     /// </summary>
     public Dictionary<string, List<Util.RevitOleParam>> ParametersByType
     {
@@ -65,15 +65,15 @@ public class FamilyItem : ItemBase
                     parameters = parameters.Where(t => !typeCatalogParamNames.Contains(t.DisplayName)).ToList();
                 }
 
-                // If the catalog is empty, nothing is appended and the result becomes the empty
-                // catalog dictionary.
+                // If the catalog is empty or unreadable, nothing is appended and the family's own
+                // parameters stay.
                 foreach (var typeSettings in typeCatalogTypeSettings)
                 {
                     // The same parameter objects are shared by every catalog type, not copied.
                     typeSettings.Value.AddRange(parameters);
                 }
 
-                _parametersByType = typeCatalogTypeSettings;
+                if (typeCatalogTypeSettings.Any()) _parametersByType = typeCatalogTypeSettings;
             }
 
             return _parametersByType;
