@@ -447,9 +447,10 @@ namespace WelvaTra.Revit.FamilyManager
                   categoryItem.Subcategories.AddRange( subcategoriesWithFamilies);
                }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-               // ignored
+               // The scan stops here; completion shows what was read so far, with this message.
+               args.Result = e.Message;
             }
          };
 
@@ -469,6 +470,7 @@ namespace WelvaTra.Revit.FamilyManager
             FavoritesRepository.LoadFromSettings(familyItems);
             OnDataLoadProgressCompleted();
             DataLoadMessage = null;
+            ErrorMessage    = args.Result as string;
             IsLoadingData   = false;
             IsInitialized   = true;
             IsParametersPaletteVisible = PaletteManager.IsParametersPaletteVisible;
