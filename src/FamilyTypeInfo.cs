@@ -51,8 +51,8 @@ internal class FamilyTypeInfo : StorageBase
     /// </summary>
     internal void ReadStructuredStorageFile()
     {
-        // IsInitialized is set true even after a caught exception, so a later call returns here
-        // without reading again.
+        // IsInitialized is set true only after a read without error, so a failed read leaves it
+        // false and a later call reads again.
         if (IsInitialized) return;
 
         try
@@ -67,13 +67,13 @@ internal class FamilyTypeInfo : StorageBase
                     TypesXmlData = StringUtility.ConvertStreamBytesToUtf8(si);
                     break;
                 }
+
+            IsInitialized = true;
         }
         catch (Exception)
         {
             IsInitialized = false;
         }
-
-        IsInitialized = true;
     }
 
     #endregion

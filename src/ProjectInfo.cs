@@ -43,8 +43,8 @@ internal class ProjectInfo : StorageBase
     /// </summary>
     internal void ReadStructuredStorageFile()
     {
-        // IsInitialized is set true even after a caught exception, so a later call returns here
-        // without reading again.
+        // IsInitialized is set true only after a read without error, so a failed read leaves it
+        // false and a later call reads again.
         if (IsInitialized) return;
 
         try
@@ -60,13 +60,13 @@ internal class ProjectInfo : StorageBase
                     ProjectData = new string(content.Where(t => !char.IsControl(t)).ToArray());
                     break;
                 }
+
+            IsInitialized = true;
         }
         catch (Exception)
         {
             IsInitialized = false;
         }
-
-        IsInitialized = true;
     }
 
     #endregion

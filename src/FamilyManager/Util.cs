@@ -130,16 +130,9 @@ namespace WelvaTra.Revit.FamilyManager {
                 files[i] = NativeMethods.ILCreateFromPath(filesToSelect[i]);
             }
             NativeMethods.SHOpenFolderAndSelectItems(dir, (uint)filesToSelect.Count, files, 0);
-            ReleaseComObjects(dir);
-            ReleaseComObjects(files);
-        }
-
-        private static void ReleaseComObjects(params object[] comObjects) {
-            foreach (var comObject in comObjects) {
-                if (comObject != null && Marshal.IsComObject(comObject)) {
-                    Marshal.ReleaseComObject(comObject);
-                }
-            }
+            // The item ID lists are shell memory, not COM objects, so each is freed with ILFree.
+            NativeMethods.ILFree(dir);
+            foreach (var file in files) NativeMethods.ILFree(file);
         }
 
         /// <summary>
